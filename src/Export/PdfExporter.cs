@@ -17,6 +17,7 @@ using System.Drawing.Imaging;
 using System.Drawing;
 using System.Reflection;
 using Article = Dial.PlugInComponents.Model.Article;
+using File = System.IO.File;
 
 namespace Dial.PlugIns.Standard.Offline.Export
 {
