@@ -1,8 +1,6 @@
 using System;
-using System.Collections.Generic;
-using System.IO;
 using System.Linq;
-using Dial.PlugIns.Standard.Offline.Controller;
+using Dial.Dialux.LuminaireDataTools;
 using Dial.PlugIns.Standard.Offline.DataAccess;
 using Xunit;
 
@@ -12,27 +10,32 @@ namespace Tests
 {
     public class CatalogueTests
     {
+        private readonly DatabaseAccess _databaseAccess = DatabaseAccess.GetInstance();
+
         [Fact]
         public void OpensCataloguesWithTheirArticlesAndMergedRegions()
         {
-            var databaseAccess = DatabaseAccess.GetInstance();
             var articlesRead = 0;
             Action countArticlesRead = () => articlesRead++;
-            databaseAccess.ArticlesRead += countArticlesRead;
+            _databaseAccess.ArticlesRead += countArticlesRead;
 
-            databaseAccess.InitializeMultiDatabaseAccess(
-                new List<Dial.PlugIns.Standard.Offline.Model.SearchTableLocationInformation>
-                {
-                    Catalogues.Make("CatA", "Catalogue A", 10, "Europe"),
-                    Catalogues.Make("CatB", "Catalogue B", 20, "EUROPE")
-                },
-                new LoggingController(Path.GetTempFileName()), new LanguageController { LanguageId = 1 }, "CatA");
-            databaseAccess.ArticlesRead -= countArticlesRead;
+            Catalogues.Start();
+            _databaseAccess.ArticlesRead -= countArticlesRead;
 
-            Assert.Equal(new[] { 10, 11, 20, 21 }, databaseAccess.Articles.Select(a => a.NodeId).OrderBy(id => id));
-            Assert.Equal(new[] { 10, 20 }, Assert.Single(databaseAccess.Regions).UsedInArticles.OrderBy(id => id));
+            Assert.Equal(new[] { 10, 11, 20, 21 }, _databaseAccess.Articles.Select(a => a.NodeId).OrderBy(id => id));
+            Assert.Equal(new[] { 10, 20 }, Assert.Single(_databaseAccess.Regions).UsedInArticles.OrderBy(id => id));
             Assert.Equal(1, articlesRead);
-            Assert.False(databaseAccess.IsBusy);
+            Assert.False(_databaseAccess.IsBusy);
+        }
+
+        [Fact]
+        public void SendsAnArticleOfALabelledCatalogueToTheHostProject()
+        {
+            Catalogues.Start();
+
+            _databaseAccess.SendToDialux(_databaseAccess.Articles.Single(a => a.NodeId == 20));
+
+            Assert.Equal("N20", HostProject.Luminaires.Last().Number);
         }
     }
 }

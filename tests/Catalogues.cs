@@ -1,4 +1,6 @@
+using System.Collections.Generic;
 using System.IO;
+using Dial.PlugIns.Standard.Offline;
 using Dial.PlugIns.Standard.Offline.Model;
 using Dial.PlugIns.Standard.Offline.Resources;
 using Mono.Data.Sqlite;
@@ -12,12 +14,26 @@ namespace Tests
     internal static class Catalogues
     {
         /// <summary>
+        /// Starts the plug-in on catalogue CatA (label "Catalogue A", articles 10 and 11, region
+        /// "Europe", reduced images) and CatB (label "Catalogue B", articles 20 and 21, region
+        /// "EUROPE", no reduced images), in language 1.
+        /// </summary>
+        public static OfflinePlugIn Start(bool demoMode = false)
+        {
+            return new OfflinePlugIn(new List<SearchTableLocationInformation>
+            {
+                Make("CatA", "Catalogue A", 10, "Europe", true),
+                Make("CatB", "Catalogue B", 20, "EUROPE", false)
+            }, 1, demoMode);
+        }
+
+        /// <summary>
         /// Makes a Catalogue.dxb and its search table. Article nodeId has picture 1 (with a reduced
         /// image where reducedImages is set), a photometry and a description in language 1; article
         /// nodeId + 1 has picture 3 (never reduced) and no photometry. Only nodeId is in the region.
         /// </summary>
         public static SearchTableLocationInformation Make(string internalName, string label, int nodeId,
-            string region, bool reducedImages = true)
+            string region, bool reducedImages)
         {
             var folder = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), Path.GetRandomFileName())).FullName;
             using (var connection = new SqliteConnection("Data Source=" + Path.Combine(folder, "Catalogue.dxb")))

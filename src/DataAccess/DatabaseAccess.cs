@@ -313,7 +313,7 @@ namespace Dial.PlugIns.Standard.Offline.DataAccess
                     return;
                 }
 
-                var dba = GetDba(article.Database.Label);
+                var dba = GetDba(article.Database.InternalName);
 
                 using (new ProcessManagement.SingleCoreMode())
                 {

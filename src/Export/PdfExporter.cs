@@ -72,9 +72,9 @@ namespace Dial.PlugIns.Standard.Offline.Export
                     return;
                 }
 
-                // A null or whitespace label selects the first loaded database; an unknown label
+                // A null or whitespace internal name selects the first loaded database; an unknown one
                 // makes GetDba throw before the try below.
-                var dba = _databaseAccess.GetDba(article.Database.Label);
+                var dba = _databaseAccess.GetDba(article.Database.InternalName);
 
                 var manufacturerInfo = GetManufacturerInfo();
 
