@@ -239,6 +239,7 @@ namespace Dial.PlugIns.Standard.Offline.DataAccess
             // A named mutex is system-wide on Windows. It serializes the appends to Articles and
             // Regions and the counter update, both across the parallel loaders here and across
             // processes using the same name.
+            var allLoaded = false;
             using (var readMutex = new Mutex(false, "LoadProducts"))
             {
                 var holdsMutex = false;
@@ -251,7 +252,7 @@ namespace Dial.PlugIns.Standard.Offline.DataAccess
                     Articles.AddRange(articleStructureGenerator.Articles.Values);
                     MergeRegions(articleStructureGenerator.Regions);
 
-                    _nrLoadedDatabases++;
+                    allLoaded = ++_nrLoadedDatabases == _nrDatabases;
                 }
                 catch (Exception e)
                 {
@@ -265,9 +266,9 @@ namespace Dial.PlugIns.Standard.Offline.DataAccess
             }
 
 
-            // Only the call that brings the count up to the total goes on to correct the data and
-            // notify subscribers.
-            if (_nrLoadedDatabases != _nrDatabases) return;
+            // Only the call that brought the count up to the total, as read under the mutex, goes on
+            // to correct the data and notify subscribers.
+            if (!allLoaded) return;
             // Correction runs once over the articles from all databases before ArticlesRead is
             // raised. IsBusy is cleared only after the handlers return.
             new DataCorrector().CorrectArticleInfos(Articles);
