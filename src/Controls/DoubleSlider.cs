@@ -140,9 +140,9 @@ namespace Dial.PlugIns.Standard.Offline.Controls
 
         private void ValueValidation()
         {
-            // As with the range, a value of 0 counts as unset before both values are clamped to
-            // [Minimum, Maximum].
-            UpperValue = UpperValue == 0 ? Maximum : UpperValue;
+            // A value of 0 counts as unset before both values are clamped to [Minimum, Maximum];
+            // an upper value of 0 is kept where the range starts at or below 0.
+            UpperValue = UpperValue == 0 && Minimum > 0 ? Maximum : UpperValue;
             LowerValue = LowerValue == 0 ? Minimum : LowerValue;
 
             LowerValue = LowerValue < Minimum ? Minimum : LowerValue;
