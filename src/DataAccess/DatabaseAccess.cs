@@ -98,11 +98,9 @@ namespace Dial.PlugIns.Standard.Offline.DataAccess
             // and loading continues.
             if (demoMode)
             {
-                NewDbSupporter singleDbSupporter;
-
                 try
                 {
-                    singleDbSupporter = new NewDbSupporter(dbFilePath, string.Empty, Resource.SearchTableProfile);
+                    var singleDbSupporter = new NewDbSupporter(dbFilePath, string.Empty, Resource.SearchTableProfile);
                     if (!singleDbSupporter.CheckAndBuildSearchTable(false))
                     {
                         MessageBox.Show("Can't create SearchTables.", "Error", MessageBoxButton.OK,
@@ -219,11 +217,9 @@ namespace Dial.PlugIns.Standard.Offline.DataAccess
         /// </summary>
         private void InitArticleStructureGenerator(string searchTablePath)
         {
-            ArticleStructureGenerator articleStructureGenerator;
-
             try
             {
-                articleStructureGenerator = new ArticleStructureGenerator(searchTablePath);
+                var articleStructureGenerator = new ArticleStructureGenerator(searchTablePath);
                 articleStructureGenerator.StructureCreated += () => LoadProducts(articleStructureGenerator);
                 articleStructureGenerator.ReadArticles();
             }
@@ -308,9 +304,9 @@ namespace Dial.PlugIns.Standard.Offline.DataAccess
                 // Demo mode sends the embedded luminaire and never touches a database.
                 if (_demoMode)
                 {
-                    var uldCreator = new ULDCreatorClass();
-                    ((ULDCreator)uldCreator).CreateFromSafearray(Resource.DemoLuminaire);
-                    ((ULDCreator)uldCreator).SendToProject();
+                    ULDCreator uldCreator = new ULDCreatorClass();
+                    uldCreator.CreateFromSafearray(Resource.DemoLuminaire);
+                    uldCreator.SendToProject();
                     return;
                 }
 
