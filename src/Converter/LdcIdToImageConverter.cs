@@ -66,8 +66,8 @@ namespace Dial.PlugIns.Standard.Offline.Converter
                 // The Ldc value is a file node id in the article's own database.
                 using (var stream = new MemoryStream(_databaseAccess.GetDba(article.Database.InternalName).GetFile(ldc, true).BinaryContent))
                 {
-                    var photometryParser = global::Dial.PhotometrySuite.Import.Module.CreatePhotometryParser(LorReturnMode.Off);
-                    var chartSettings = global::Dial.PhotometrySuite.Charts.Module.ChartSettings.CreateForPolarLdc();
+                    var photometryParser = Dial.PhotometrySuite.Import.Module.CreatePhotometryParser(LorReturnMode.Off);
+                    var chartSettings = Dial.PhotometrySuite.Charts.Module.ChartSettings.CreateForPolarLdc();
 
                     // All annotations are switched off so that only the curve is drawn.
                     chartSettings.ShowPlanesLegend = false;
@@ -79,11 +79,11 @@ namespace Dial.PlugIns.Standard.Offline.Converter
                     chartSettings.DrawFrame = false;
                     chartSettings.Dimensions = new CanvasSize(imageSize, imageSize);
 
-                    var ldcChart = global::Dial.PhotometrySuite.Charts.Module.Charts.CreatePolarLdcChart(photometryParser.Parse(stream, false), chartSettings);
+                    var ldcChart = Dial.PhotometrySuite.Charts.Module.Charts.CreatePolarLdcChart(photometryParser.Parse(stream, false), chartSettings);
                     imageData = _gfxFactory.SaveToByteArray(ldcChart.Create(GfxFormat.Png));
                 }
 
-                return (ImageSource)_converter.ConvertFrom(imageData);
+                return _converter.ConvertFrom(imageData);
             }
             catch (Exception)
             {

@@ -44,7 +44,7 @@ namespace Dial.PlugIns.Standard.Offline.Converter
                     }
 
                     // ImageSourceConverter decodes the raw bytes in any format WPF supports.
-                    return (ImageSource)_converter.ConvertFrom(imageFile.BinaryContent);
+                    return _converter.ConvertFrom(imageFile.BinaryContent);
                 }
 
                 return null;
