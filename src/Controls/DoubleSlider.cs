@@ -77,9 +77,8 @@ namespace Dial.PlugIns.Standard.Offline.Controls
         private void Slider_Loaded(object sender, RoutedEventArgs e)
         {
             ApplyTemplate();
-            var template = Template;
-            _lowerSlider = template.FindName("LowerSlider", this) as Slider;
-            _upperSlider = template.FindName("UpperSlider", this) as Slider;
+            _lowerSlider = Template.FindName("LowerSlider", this) as Slider;
+            _upperSlider = Template.FindName("UpperSlider", this) as Slider;
 
             _lowerSlider.ValueChanged += LowerSlider_ValueChanged;
             _upperSlider.ValueChanged += UpperSlider_ValueChanged;
@@ -171,7 +170,7 @@ namespace Dial.PlugIns.Standard.Offline.Controls
         private void SetRangeValues()
         {
             ValidateRangeValues();
-            var width = (ActualWidth) / (Maximum - Minimum);
+            var width = ActualWidth / (Maximum - Minimum);
             RangeWidth = (RangeMax - RangeMin) * width;
             var upper = ActualWidth - width * (RangeMax - Minimum);
             var lower = width * (RangeMin - Minimum);
