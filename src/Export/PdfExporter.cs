@@ -174,7 +174,7 @@ namespace Dial.PlugIns.Standard.Offline.Export
         {
             var saveFileDialog = new SaveFileDialog
             {
-                    FileName = DeletePermittedCharactersFromFilename(articleNumber +"_"+ articleName),
+                    FileName = DeleteInvalidCharactersFromFilename(articleNumber +"_"+ articleName),
                     AddExtension = true,
                     Filter = fileFilter
             };
@@ -185,7 +185,7 @@ namespace Dial.PlugIns.Standard.Offline.Export
         /// <summary>
         /// Removes &lt; &gt; : " / \ | ? * and spaces; all other characters are kept.
         /// </summary>
-        private string DeletePermittedCharactersFromFilename(string filename)
+        private string DeleteInvalidCharactersFromFilename(string filename)
         {
             filename = filename.Replace("<", "");
             filename = filename.Replace(">", "");
