@@ -296,7 +296,7 @@ namespace Dial.PlugIns.Standard.Offline.DataAccess
         /// <summary>
         /// Sends an article to Dialux.
         /// </summary>
-        /// <param name="article">The article that shouold be send to Dialux.</param>
+        /// <param name="article">The article that should be sent to Dialux.</param>
         public void SendToDialux(Article article)
         {
             using (new WaitCursor())
@@ -339,7 +339,7 @@ namespace Dial.PlugIns.Standard.Offline.DataAccess
         }
         
         /// <summary>
-        /// Loads an image file using the specified file idenfier and the internal database name.
+        /// Loads an image file using the specified file identifier and the internal database name.
         /// </summary>
         /// <param name="fileNodeId">The file's unique identifier within the database.</param>
         /// <param name="databaseInternalName">The name which identifies the database.</param>
@@ -395,7 +395,7 @@ namespace Dial.PlugIns.Standard.Offline.DataAccess
         }
 
         /// <summary>
-        /// Returns whether specifies database is using reduced images.
+        /// Returns whether the specified database is using reduced images.
         /// </summary>
         /// <param name="databaseInternalName">The name which identifies the database.</param>
         /// <returns>Returns true if it is using reduced image, false otherwise.</returns>
